@@ -155,6 +155,11 @@ namespace StatusDecoder
 				if( (bool)al[i] == false){
 					m_datagrid.Select( i );
 				}
+				else
+				{
+					// Mono keeps the previous record's selection across SetDataBinding.
+					m_datagrid.UnSelect( i );
+				}
 			}
 		}
 		#endregion
