@@ -50,7 +50,10 @@ namespace StatusDecoder
 		{ 
 			try
 			{
-				stream.Close(); 
+				if( stream != null )
+				{
+					stream.Close(); 
+				}
 				client.Close(); 
 			}
 			catch( System.Exception ex)
@@ -94,6 +97,10 @@ namespace StatusDecoder
 			catch( System.Exception ex)
 			{
 				Console.WriteLine(ex.ToString());
+				if( client != null )
+				{
+					client.Close();
+				}
 				return false;
 			}
 
@@ -282,7 +289,7 @@ namespace StatusDecoder
 						#endregion
 
 					}
-				}while( true );
+				}while( readlen > 0 );
 
 
 				#endregion
@@ -291,7 +298,7 @@ namespace StatusDecoder
 			catch( System.Exception ex )
 			{
 				// Any exception, such as a closed connection, ends the receive loop and the
-				// thread.
+				// thread, as does the server closing the connection.
 				Console.WriteLine( ex.ToString() );
 			}
 		} 

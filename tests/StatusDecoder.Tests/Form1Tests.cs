@@ -114,5 +114,24 @@ namespace StatusDecoder.Tests
 			}
 			listener.Stop();
 		}
+
+		[Fact]
+		public void ReceiveThreadEndsWhenTheServerCloses()
+		{
+			TcpListener listener = new TcpListener( IPAddress.Loopback, 0 );
+			listener.Start();
+			using( Form1 form = new Form1() )
+			{
+				TcpClientWithThread client = new TcpClientWithThread( ( (IPEndPoint)listener.LocalEndpoint ).Port, "localhost", "XI-IV", form );
+				Assert.True( client.Open() );
+				Thread thread = new Thread( new ThreadStart( client.Run ) );
+				thread.IsBackground = true;
+				thread.Start();
+				listener.AcceptTcpClient().Close();
+				Assert.True( thread.Join( 5000 ) );
+				client.Close();
+			}
+			listener.Stop();
+		}
 	}
 }
