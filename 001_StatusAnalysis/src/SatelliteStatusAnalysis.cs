@@ -912,11 +912,11 @@ namespace StatusAnalysis
 				// ECAROベースのステータスだし，ADREF計算はしない．
 				
 				// 探したc_ref0をもとに，ステータスを解析する．
-				switch (m_lang)
+				switch (m_lang.ToLower())
 				{
-					case "Japanese":
+					case "japanese":
 						return AnalyzeXI5_jpn(status, ad_ref);
-					case "English":
+					case "english":
 						return AnalyzeXI5_eng(status, ad_ref);
 					default:
 						return AnalyzeXI5_eng(status, ad_ref);
