@@ -2,16 +2,11 @@ using System;
 using System.Text;
 using System.Net;
 using System.Net.Sockets;
+using System.Threading;
 using System.Windows.Forms;
 
 namespace StatusDecoder
 {
-	using System; 
-	using System.Threading;
-	using System.Text;
-	using System.Net;
-	using System.Net.Sockets;
-
 	public class TcpClientWithThread 
 	{ 
 		#region デリゲートを宣言
