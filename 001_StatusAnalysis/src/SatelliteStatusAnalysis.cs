@@ -281,8 +281,8 @@ namespace StatusAnalysis
 				for (int ii = 0; ii < 6; ii++)
 				{
 					// Raw byte to volts (x/255*ad_ref), then /100*1000. Example: raw 0x40 with
-					// ad_ref 4.77 gives 64/255*4.77/100*1000 ≈ 18.7, so +X reads 10.49881*18.7 ≈
-					// 196.5 mA.
+					// ad_ref 4.77 gives 64/255*4.77/100*1000 ≈ 11.97, so +X reads 10.49881*11.97 ≈
+					// 125.7 mA.
 					ichg[ii] = uint.Parse(status.Substring(23 + ii * 2, 2), System.Globalization.NumberStyles.HexNumber) / 255.0 * (ad_ref) / 100.0 * 1000.0;
 				}
 				solari[0] = 10.49881 * ichg[0];
@@ -382,7 +382,7 @@ namespace StatusAnalysis
 
 					// Worked example with ad_ref equal to m_default_adref: ADC1_data 128 gives
 					// 128/255*5.0 ≈ 2.510, so (2.510/5.0*255 + 298.43)/149.66*105.25 - 287.12 ≈
-					// -0.9 degrees. This formula uses the fixed m_default_adref, not the
+					// 12.8 degrees. This formula uses the fixed m_default_adref, not the
 					// downlinked ad_ref.
 					temp_data[ii] = ((ADC1_real / m_default_adref * 255.0 + 298.43) / 149.66) * 105.25 - 287.12;
 
